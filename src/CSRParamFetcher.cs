@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Security;
+using System.Text;
+
+namespace SydaVio
+{
+    /// <summary>
+    /// Fetches the signing request parameters for a session, posting the request as an XML string
+    /// and reading back a JSON map.
+    /// </summary>
+    class CSRParamFetcher
+    {
+        public Dictionary<string,Object> getCSRParams(string sessionId,string refId,string mobNo,string panNo)
+        {
+            try
+            {
+                StringBuilder requestId = new StringBuilder("<Request><RequestType>516</RequestType>");
+                // Each caller value is escaped so characters such as < and & stay text and cannot
+                // alter the XML structure.
+                requestId.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
+                requestId.Append("<AppRefId>" + SecurityElement.Escape(refId) + "</AppRefId>");
+                requestId.Append("<PANNo>" + SecurityElement.Escape(panNo) + "</PANNo>");
+                requestId.Append("<MobileNo>" + SecurityElement.Escape(mobNo) + "</MobileNo>");
+                requestId.Append("</Request>");
+                String jsonResponse = new NetworkUtility().postAPI(requestId.ToString());
+                Dictionary<String, Object> jsonResponseMap = Utilities.jsonToDict(jsonResponse);
+                // An empty response body returns the parsed map with an ErrorMessage entry added,
+                // so callers test for that key.
+                if (jsonResponse.Length > 0)
+                {
+                    return jsonResponseMap;
+                }
+                else
+                {
+                    jsonResponseMap.Add("ErrorMessage", "Invlaid Response From Server");
+                    return jsonResponseMap;
+                }
+            }
+            catch (Exception)
+            {
+                return new Dictionary<String, Object>();
+            }
+        }
+    }
+}

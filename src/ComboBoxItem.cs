@@ -1,0 +1,9 @@
+namespace SydaVio
+{
+    /// <summary>
+    /// Has no members; it currently holds no data or behaviour.
+    /// </summary>
+    class ComboBoxItem
+    {
+    }
+}
