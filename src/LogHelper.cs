@@ -37,6 +37,11 @@ namespace SydaVio
 
     
 
+    public enum LogTarget
+    {
+        FILE
+    }
+
     /// <summary>
     /// Routes messages by target; any target other than FILE is ignored.
     /// </summary>
