@@ -39,7 +39,7 @@ namespace SydaVio
             }
             catch (Exception)
             {
-                return new Dictionary<String, Object>();
+                return new Dictionary<String, Object> { { "ErrorMessage", "Invlaid Response From Server" } };
             }
         }
     }

@@ -5,7 +5,7 @@ namespace SydaVio
 {
     public abstract class LogBase
     {
-        protected readonly object lockObj = new object();
+        protected static readonly object lockObj = new object();
 
         public abstract void Log(String message);
     }
@@ -54,7 +54,7 @@ namespace SydaVio
             switch (target)
             {
                 case LogTarget.FILE:
-                    // A new logger is created on every call, so each call locks its own object.
+                    // A new logger is created on every call; they all share one lock object.
                     logger = new FileLogger();
                     logger.Log(message); break;
             }

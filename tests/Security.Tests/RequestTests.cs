@@ -56,13 +56,20 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void UnreachableServerAnswersErrorMessageAndLogs()
+        public void UnreachableServerOrBodyThatIsNotJsonAnswersErrorMessage()
         {
-            Environment.SetEnvironmentVariable("SECURITY_API_URL", "http://127.0.0.1:" + FreePort() + "/");
+            String url = "http://127.0.0.1:" + FreePort() + "/";
+            Environment.SetEnvironmentVariable("SECURITY_API_URL", url);
             long before = File.Exists("LordeNiaLog.txt") ? File.ReadAllLines("LordeNiaLog.txt").Length : 0;
             Assert.Equal("Invlaid Response From Server", new InitSessionAPI().initSession("dev1", "R1", "9000000001")["ErrorMessage"]);
             Assert.Equal("Invlaid Response From Server", Download("S1", "R1", "")["ErrorMessage"]);
             Assert.Equal(before + 2, File.ReadAllLines("LordeNiaLog.txt").Length);
+            HttpListener plain = new HttpListener();
+            plain.Prefixes.Add(url);
+            plain.Start();
+            plain.GetContextAsync().ContinueWith(c => { c.Result.Response.OutputStream.Write("Service Unavailable"u8); c.Result.Response.Close(); });
+            Assert.Equal("Invlaid Response From Server", new CSRParamFetcher().getCSRParams("S1", "R1", "9000000001", "ABCDE1234F")["ErrorMessage"]);
+            plain.Stop();
         }
 
         [Fact]
