@@ -15,15 +15,15 @@ namespace SydaVio
         {
             try
             {
-                StringBuilder requestId = new StringBuilder("<Request><RequestType>516</RequestType>");
+                StringBuilder request = new StringBuilder("<Request><RequestType>516</RequestType>");
                 // Each caller value is escaped so characters such as < and & stay text and cannot
                 // alter the XML structure.
-                requestId.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
-                requestId.Append("<AppRefId>" + SecurityElement.Escape(refId) + "</AppRefId>");
-                requestId.Append("<PANNo>" + SecurityElement.Escape(panNo) + "</PANNo>");
-                requestId.Append("<MobileNo>" + SecurityElement.Escape(mobNo) + "</MobileNo>");
-                requestId.Append("</Request>");
-                String jsonResponse = new NetworkUtility().postAPI(requestId.ToString());
+                request.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
+                request.Append("<AppRefId>" + SecurityElement.Escape(refId) + "</AppRefId>");
+                request.Append("<PANNo>" + SecurityElement.Escape(panNo) + "</PANNo>");
+                request.Append("<MobileNo>" + SecurityElement.Escape(mobNo) + "</MobileNo>");
+                request.Append("</Request>");
+                String jsonResponse = new NetworkUtility().postAPI(request.ToString());
                 Dictionary<String, Object> jsonResponseMap = Utilities.jsonToDict(jsonResponse);
                 // An empty response body returns the parsed map with an ErrorMessage entry added,
                 // so callers test for that key.

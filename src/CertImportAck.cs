@@ -12,14 +12,14 @@ namespace SydaVio
     {
         public Dictionary<String,Object> postCertAck(String sessionId, String refId,string tokenSerialId)
         {
-            StringBuilder requestId = new StringBuilder("<Request><RequestType>518</RequestType>");
-            requestId.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
-            requestId.Append("<RecordId>" + SecurityElement.Escape(refId) + "</RecordId>");
+            StringBuilder request = new StringBuilder("<Request><RequestType>518</RequestType>");
+            request.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
+            request.Append("<RecordId>" + SecurityElement.Escape(refId) + "</RecordId>");
             // Uses the same ToeknSerialId element spelling as the download request, wrapped in
             // CDATA.
-            requestId.Append(" <ToeknSerialId><![CDATA[" + tokenSerialId + "]]></ToeknSerialId>");
-            requestId.Append("</Request>");
-            String jsonResponse = new NetworkUtility().postAPI(requestId.ToString());
+            request.Append(" <ToeknSerialId><![CDATA[" + tokenSerialId + "]]></ToeknSerialId>");
+            request.Append("</Request>");
+            String jsonResponse = new NetworkUtility().postAPI(request.ToString());
             Dictionary<String, Object> jsonResponseMap = Utilities.jsonToDict(jsonResponse);
             // An empty body adds ErrorMessage to the returned map.
             if (jsonResponse.Length > 0)

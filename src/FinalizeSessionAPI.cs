@@ -17,12 +17,12 @@ namespace SydaVio
             String csrFlag = "0";
             // The hash covers the salt, flag, record id and device id, in that order.
             String signature = Utilities.ComputeSha512Hash("<SIGNATURE_SALT>" + csrFlag + refId + devId);
-            StringBuilder requestId = new StringBuilder("<Request><RequestType>526</RequestType>");
-            requestId.Append("<RecordId>" + SecurityElement.Escape(refId) + "</RecordId>");
-            requestId.Append("<DeviceId>" + SecurityElement.Escape(devId) + "</DeviceId>");
-            requestId.Append("<Signature>" + signature + "</Signature>");
-            requestId.Append("</Request>");
-            string jsonResponse = new NetworkUtility().postAPI(requestId.ToString());
+            StringBuilder request = new StringBuilder("<Request><RequestType>526</RequestType>");
+            request.Append("<RecordId>" + SecurityElement.Escape(refId) + "</RecordId>");
+            request.Append("<DeviceId>" + SecurityElement.Escape(devId) + "</DeviceId>");
+            request.Append("<Signature>" + signature + "</Signature>");
+            request.Append("</Request>");
+            string jsonResponse = new NetworkUtility().postAPI(request.ToString());
             Dictionary<String, Object> jsonResponseMap = Utilities.jsonToDict(jsonResponse);
             // An empty body adds ErrorMessage to the returned map.
             if (jsonResponse.Length > 0)

@@ -13,16 +13,16 @@ namespace SydaVio
     {
         public Dictionary<String,Object> generateOTP(String mobileOrEmail,String sessionId)
         {
-            StringBuilder requestId = new StringBuilder("<Request><RequestType>341</RequestType>");
-            requestId.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
+            StringBuilder request = new StringBuilder("<Request><RequestType>341</RequestType>");
+            request.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
             // SenderFlag, MerchantId and Indicator are fixed values; only the session and the
             // recipient vary per call.
-            requestId.Append("<SenderFlag>SD</SenderFlag>");
-            requestId.Append("<MerchantId><MERCHANT_ID></MerchantId>");
-            requestId.Append("<SendTo>" + SecurityElement.Escape(mobileOrEmail) + "</SendTo>");
-            requestId.Append("<Indicator>E</Indicator>");
-            requestId.Append("</Request>");
-            String jsonResponse = new NetworkUtility().postAPI(requestId.ToString());
+            request.Append("<SenderFlag>SD</SenderFlag>");
+            request.Append("<MerchantId><MERCHANT_ID></MerchantId>");
+            request.Append("<SendTo>" + SecurityElement.Escape(mobileOrEmail) + "</SendTo>");
+            request.Append("<Indicator>E</Indicator>");
+            request.Append("</Request>");
+            String jsonResponse = new NetworkUtility().postAPI(request.ToString());
             Dictionary<String, Object> jsonResponseMap = Utilities.jsonToDict(jsonResponse);
             // An empty body adds ErrorMessage to the returned map.
             if (jsonResponse.Length > 0)

@@ -15,15 +15,15 @@ namespace SydaVio
                 // Hashes the salt, mobile, record id and device id in that order; the PAN is
                 // absent here, unlike InitSessionAPI1.
                 String signature = Utilities.ComputeSha512Hash("<SIGNATURE_SALT>" + mobNo + refId + devId);
-                StringBuilder requestId = new StringBuilder("<Request><RequestType>525</RequestType>");
-                requestId.Append("<RecordId>" + SecurityElement.Escape(refId) + "</RecordId>");
-                requestId.Append("<Mobile>" + SecurityElement.Escape(mobNo) + "</Mobile>");
-                requestId.Append("<DeviceId>" + SecurityElement.Escape(devId) + "</DeviceId>");
-                requestId.Append("<Signature>" + signature + "</Signature>");
-                requestId.Append("</Request>");
+                StringBuilder request = new StringBuilder("<Request><RequestType>525</RequestType>");
+                request.Append("<RecordId>" + SecurityElement.Escape(refId) + "</RecordId>");
+                request.Append("<Mobile>" + SecurityElement.Escape(mobNo) + "</Mobile>");
+                request.Append("<DeviceId>" + SecurityElement.Escape(devId) + "</DeviceId>");
+                request.Append("<Signature>" + signature + "</Signature>");
+                request.Append("</Request>");
                 // The request type 525 is shared with InitSessionAPI1; only the fields and the
                 // signed string differ.
-                string jsonResponse = new NetworkUtility().postAPI(requestId.ToString());
+                string jsonResponse = new NetworkUtility().postAPI(request.ToString());
                 Dictionary<String, Object> jsonResponseMap = Utilities.jsonToDict(jsonResponse);
                 // An empty body adds ErrorMessage to the returned map.
                 if (jsonResponse.Length > 0)
