@@ -19,7 +19,7 @@ namespace SydaVio
             }
             else if (command == "init-session" && a.Length == 5)
             {
-                answer = new InitSessionAPI1().initSession(a[1], a[2], a[3], a[4]);
+                answer = new InitSessionAPI().initSession(a[1], a[2], a[3], a[4]);
             }
             else if (command == "generate-otp" && a.Length == 3)
             {

@@ -42,7 +42,7 @@ namespace Security.Tests
 
         static String OpenSession(String refId)
         {
-            return new InitSessionAPI1().initSession("dev1", refId, "9000000001", "ABCDE1234F")["SessionId"].ToString();
+            return new InitSessionAPI().initSession("dev1", refId, "9000000001", "ABCDE1234F")["SessionId"].ToString();
         }
 
         static String Csr(String subject)

@@ -8,7 +8,7 @@ namespace SydaVio
     /// <summary>
     /// Opens a session for a record that is identified by mobile number, PAN and device.
     /// </summary>
-    class InitSessionAPI1
+    partial class InitSessionAPI
     {
         public Dictionary<String,Object>  initSession(String devId,String refId,String mobNo, String panNo)
         {
