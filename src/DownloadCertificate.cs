@@ -14,19 +14,19 @@ namespace SydaVio
         /// <summary>
         /// The otp and otpRefId parameters are accepted but never placed in the request.
         /// </summary>
-        public Dictionary<String,string> downloadCertificate(string tokenSerialId,string tokenModel,string otp,string otpRefId,string productid,string refId,string sessionId,String csr1,String csr2)
+        public Dictionary<String,string> downloadCertificate(string tokenSerialId,string tokenModel,string otp,string otpRefId,string productId,string refId,string sessionId,String csr,String encCsr)
         {
             
                 StringBuilder request = new StringBuilder("<Request><RequestType>530</RequestType>");
                 request.Append("<SessionId>" + SecurityElement.Escape(sessionId) + "</SessionId>");
-                request.Append("<ProductId>" + SecurityElement.Escape(productid) + "</ProductId>");
+                request.Append("<ProductId>" + SecurityElement.Escape(productId) + "</ProductId>");
                 request.Append("<AppRefId>" + SecurityElement.Escape(refId) + "</AppRefId>");
-                request.Append("<Csr>" + SecurityElement.Escape(csr1) + "</Csr>");
+                request.Append("<Csr>" + SecurityElement.Escape(csr) + "</Csr>");
                 // The EncCsr element is sent only when a second request is given; an empty string
                 // omits it.
-                if (csr2.Length > 0)
+                if (encCsr.Length > 0)
                 {
-                    request.Append("<EncCsr>" + SecurityElement.Escape(csr2) + "</EncCsr>");
+                    request.Append("<EncCsr>" + SecurityElement.Escape(encCsr) + "</EncCsr>");
                 }
                 // Token serial and model go inside CDATA instead of being escaped; the element
                 // name must be kept spelled exactly as here.

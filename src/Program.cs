@@ -31,8 +31,8 @@ namespace SydaVio
             }
             else if (command == "download-certificate" && (a.Length == 9 || a.Length == 10))
             {
-                String csr2 = a.Length == 10 ? File.ReadAllText(a[9]) : "";
-                answer = new DownloadCertificate().downloadCertificate(a[1], a[2], a[3], a[4], a[5], a[6], a[7], File.ReadAllText(a[8]), csr2);
+                String encCsr = a.Length == 10 ? File.ReadAllText(a[9]) : "";
+                answer = new DownloadCertificate().downloadCertificate(a[1], a[2], a[3], a[4], a[5], a[6], a[7], File.ReadAllText(a[8]), encCsr);
             }
             else if (command == "cert-ack" && a.Length == 4)
             {

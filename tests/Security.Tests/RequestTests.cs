@@ -50,9 +50,9 @@ namespace Security.Tests
             return new CertificateRequest(subject, RSA.Create(2048), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1).CreateSigningRequestPem();
         }
 
-        static Dictionary<String, string> Download(String sessionId, String refId, String csr2)
+        static Dictionary<String, string> Download(String sessionId, String refId, String encCsr)
         {
-            return new DownloadCertificate().downloadCertificate("TOKEN1", "ModelX", "123456", "ref1", "P1", refId, sessionId, Csr("CN=" + refId), csr2);
+            return new DownloadCertificate().downloadCertificate("TOKEN1", "ModelX", "123456", "ref1", "P1", refId, sessionId, Csr("CN=" + refId), encCsr);
         }
 
         [Fact]
