@@ -19,8 +19,8 @@ namespace SydaVio
             request.Append("<RecordId>" + SecurityElement.Escape(refId) + "</RecordId>");
             request.Append("<Mobile>" + SecurityElement.Escape(mobNo) + "</Mobile>");
             request.Append("<Pan>" + SecurityElement.Escape(panNo) + "</Pan>");
-            // The signature line is appended unescaped because it is the hash output.
             request.Append("<DeviceId>" + SecurityElement.Escape(devId) + "</DeviceId>");
+            // The signature line is appended unescaped because it is the hash output.
             request.Append("<Signature>" + signature + "</Signature>");
             request.Append("</Request>");
             string jsonResponse = new NetworkUtility().postAPI(request.ToString());
