@@ -9,38 +9,38 @@ namespace SydaVio
     /// </summary>
     class Program
     {
-        internal static int Main(String[] a)
+        internal static int Main(String[] args)
         {
-            String command = a.Length > 0 ? a[0] : "";
+            String command = args.Length > 0 ? args[0] : "";
             IDictionary answer = null;
-            if (command == "init-session" && a.Length == 4)
+            if (command == "init-session" && args.Length == 4)
             {
-                answer = new InitSessionAPI().initSession(a[1], a[2], a[3]);
+                answer = new InitSessionAPI().initSession(args[1], args[2], args[3]);
             }
-            else if (command == "init-session" && a.Length == 5)
+            else if (command == "init-session" && args.Length == 5)
             {
-                answer = new InitSessionAPI().initSession(a[1], a[2], a[3], a[4]);
+                answer = new InitSessionAPI().initSession(args[1], args[2], args[3], args[4]);
             }
-            else if (command == "generate-otp" && a.Length == 3)
+            else if (command == "generate-otp" && args.Length == 3)
             {
-                answer = new GenerateOTP().generateOTP(a[1], a[2]);
+                answer = new GenerateOTP().generateOTP(args[1], args[2]);
             }
-            else if (command == "csr-params" && a.Length == 5)
+            else if (command == "csr-params" && args.Length == 5)
             {
-                answer = new CSRParamFetcher().getCSRParams(a[1], a[2], a[3], a[4]);
+                answer = new CSRParamFetcher().getCSRParams(args[1], args[2], args[3], args[4]);
             }
-            else if (command == "download-certificate" && (a.Length == 9 || a.Length == 10))
+            else if (command == "download-certificate" && (args.Length == 9 || args.Length == 10))
             {
-                String encCsr = a.Length == 10 ? File.ReadAllText(a[9]) : "";
-                answer = new DownloadCertificate().downloadCertificate(a[1], a[2], a[3], a[4], a[5], a[6], a[7], File.ReadAllText(a[8]), encCsr);
+                String encCsr = args.Length == 10 ? File.ReadAllText(args[9]) : "";
+                answer = new DownloadCertificate().downloadCertificate(args[1], args[2], args[3], args[4], args[5], args[6], args[7], File.ReadAllText(args[8]), encCsr);
             }
-            else if (command == "cert-ack" && a.Length == 4)
+            else if (command == "cert-ack" && args.Length == 4)
             {
-                answer = new CertImportAck().postCertAck(a[1], a[2], a[3]);
+                answer = new CertImportAck().postCertAck(args[1], args[2], args[3]);
             }
-            else if (command == "finalize-session" && a.Length == 3)
+            else if (command == "finalize-session" && args.Length == 3)
             {
-                answer = new FinalizeSessionAPI().finalizeSession(a[1], a[2]);
+                answer = new FinalizeSessionAPI().finalizeSession(args[1], args[2]);
             }
             if (answer == null)
             {

@@ -118,8 +118,8 @@ namespace SydaVio.Stubs
                 }
                 return Json("Status", "1");
             }
-            Session s;
-            if (!sessions.TryGetValue(Field(body, "SessionId") ?? "", out s))
+            Session session;
+            if (!sessions.TryGetValue(Field(body, "SessionId") ?? "", out session))
             {
                 return Fail(type, "Unknown session");
             }
@@ -132,15 +132,15 @@ namespace SydaVio.Stubs
             if (type == "516")
             {
                 String pan = Field(body, "PANNo");
-                if (Field(body, "AppRefId") != s.RecordId || Field(body, "MobileNo") != s.Mobile || (s.Pan != null && pan != s.Pan))
+                if (Field(body, "AppRefId") != session.RecordId || Field(body, "MobileNo") != session.Mobile || (session.Pan != null && pan != session.Pan))
                 {
                     return Fail(type, "Record mismatch");
                 }
-                return Json("Status", "1", "SubjectDN", "CN=" + s.RecordId + ", SERIALNUMBER=" + pan, "KeySize", "2048");
+                return Json("Status", "1", "SubjectDN", "CN=" + session.RecordId + ", SERIALNUMBER=" + pan, "KeySize", "2048");
             }
             if (type == "530")
             {
-                if (Field(body, "AppRefId") != s.RecordId)
+                if (Field(body, "AppRefId") != session.RecordId)
                 {
                     return Fail(type, "Record mismatch");
                 }
@@ -157,12 +157,12 @@ namespace SydaVio.Stubs
                 {
                     return Fail(type, "Invalid CSR");
                 }
-                s.TokenSerial = Field(body, "ToeknSerialId") ?? "";
+                session.TokenSerial = Field(body, "ToeknSerialId") ?? "";
                 return "<Response><Status>1</Status>" + certificate + encCertificate + "</Response>";
             }
             if (type == "518")
             {
-                if (recordId != s.RecordId || s.TokenSerial == null || Field(body, "ToeknSerialId") != s.TokenSerial)
+                if (recordId != session.RecordId || session.TokenSerial == null || Field(body, "ToeknSerialId") != session.TokenSerial)
                 {
                     return Fail(type, "Record mismatch");
                 }
